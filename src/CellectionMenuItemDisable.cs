@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This component has no fields or behaviour.
+/// </summary>
+public class CellectionMenuItemDisable : MonoBehaviour {
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TornadoPath {
+	public Color color;
+	public Transform[] path;
+}
