@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 
 /// <summary>
 /// Singleton that turns booster purchases into effects and applies table shakes triggered by the

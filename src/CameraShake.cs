@@ -20,8 +20,8 @@ public class CameraShake : MonoBehaviour {
     originalCamPos = Camera.main.transform.position;
   }
 
-  public void ShakeCamera(float cameraShakeDuration, float cameraShakeForce, Camera cameraToShake, bool verticalShakeOnly) {
-    StartCoroutine(ShakeCameraRoutine(cameraShakeDuration, cameraShakeForce, Camera.main, false));
+  public void ShakeCamera(float cameraShakeDuration, float cameraShakeForce, Camera cameraToShake, bool verticalShakeOnly = false) {
+    StartCoroutine(ShakeCameraRoutine(cameraShakeDuration, cameraShakeForce, Camera.main, verticalShakeOnly));
   }
 
   /// <summary>

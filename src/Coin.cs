@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 
 [System.Serializable]
 public class CoinData

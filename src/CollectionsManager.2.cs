@@ -75,6 +75,7 @@ public class Persistence : MonoBehaviour {
 
         // SaveData only stores dozer.data, so the live position is copied into it first.
         dozer.data.curPos.SetVector3(dozer.transform.position);
+        Player.instance.data.userDataTracker = UserDataTracker.instance.data;
 
         SaveLoadManager.SaveSaveData(coinsToSave, prizesToSave, Player.instance.data, dozer.data, RewardManager.instance.rewardData, ToolTipManager.instance.toolTipData);
 
@@ -181,7 +182,7 @@ public class Persistence : MonoBehaviour {
 
             // This tests the prefab's own type, because c.data is replaced with the saved data
             // just below.
-            if (c.data.type == CoinData.Type.Normal) {
+            if (c.data.type == CoinType.Normal) {
                 Spawner.instance.spawnedCoins.Add(c);
             }
             c.data = currentSaveData.coins[i];

@@ -67,6 +67,7 @@ public class PresentPrizeEffect : MonoBehaviour {
         text.text = CollectionsManager.instance.GetCollection(prize.data.collectible.collectionID).CollectionName.ToUpper();
 
         lastPrize = prize.transform;
+        showingPrize = true;
         yield return new WaitForEndOfFrame();
         StartMovement();
     }

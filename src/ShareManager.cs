@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using GameAnalyticsSDK;
 
 public class GeneralSharingiOSBridge

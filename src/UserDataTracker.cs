@@ -53,12 +53,12 @@ public class UserDataTracker : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Every coin type other than Regular counts as a special coin, for collected and destroyed
+	/// Every coin type other than Normal counts as a special coin, for collected and destroyed
 	/// coins alike.
 	/// </summary>
 	private void OnCollectedCoin (object sender, CoinEventArgs e) {
 		Coin c = e.coin;
-		if (c.data.type == CoinType.Regular) {
+		if (c.data.type == CoinType.Normal) {
 			data.CollectedCoins++;
 		} else {
 			data.CollectedSpecialCoins++;
@@ -71,7 +71,7 @@ public class UserDataTracker : MonoBehaviour {
 	
 	private void OnDestroyedCoin (object sender, CoinEventArgs e) {
 		Coin c = e.coin;
-		if (c.data.type == CoinType.Regular) {
+		if (c.data.type == CoinType.Normal) {
 			data.DestroyedCoins++;
 		} else {
 			data.DestroyedSpecialCoins++;

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+// The objects that live across scenes (Unity keeps them with DontDestroyOnLoad).
+public static class PersistentScene
+{
+    public static readonly string[] Clips = { "CoinCollect", "CoinWallActivated", "CoinRainActivated", "MessageShow", "PrizeCollect", "PrizeDrop", "RockHit", "Shake", "ChipHit" };
+
+    static GameObject Root(string name)
+    {
+        var go = new GameObject(name);
+        Object.DontDestroyOnLoad(go);
+        return go;
+    }
+
+    public static void Build()
+    {
+        Root("SceneLoader").AddComponent<SceneLoader>().fakeWaitForSeconds = 1f;
+        var services = Root("GameServicesManager").AddComponent<GameServicesManager>();
+        services.sceneToCheckAutoSignIn = "MainMenu";
+        services.waitForAutoSignInCheck = 0.5f;
+        Root("GoogleAnalyticsV4").AddComponent<GoogleAnalyticsV4>();
+        Root("GameSettings").AddComponent<GameSettings>();
+        var sound = Root("SoundManager").AddComponent<SoundManager>();
+        sound.soundEffects = System.Array.ConvertAll(Clips, clip =>
+        {
+            var effect = new GameObject(clip).AddComponent<SoundEffect>();
+            effect.transform.SetParent(sound.transform);
+            effect.GetComponent<AudioSource>().clip = new AudioClip { name = clip };
+            return effect;
+        });
+        Root("EventSystem").AddComponent<EventSystem>();
+    }
+}

@@ -1,0 +1,6 @@
+public enum BlendMode {
+	Opaque,
+	Cutout,
+	Fade,
+	Transparent
+}

@@ -1,0 +1,7 @@
+public enum BoosterType {
+	CoinWall,
+	CoinRain,
+	PrizeDrop,
+	FillShakeMeter,
+	CoinTornado
+}

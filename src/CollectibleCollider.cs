@@ -1,0 +1,8 @@
+public enum CollectibleCollider {
+	None,
+	Box,
+	Capsule,
+	Sphere,
+	Mesh,
+	CustomMesh
+}
