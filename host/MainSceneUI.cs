@@ -89,7 +89,7 @@ public static partial class MainSceneBuilder
         var scroll = Add<SliderScrollRect>("CollectionScrollbar", collectionMenu);
         scroll.sliderHandleImage = Add<Image>("CollectionScrollbarHandle", scroll.transform);
         scroll.targetAlpha = 1;
-        present.collectionsButton = Rect("CollectionsButton", hud, new Vector3(400, -800, 0));
+        present.collectionsButton = Rect("CollectionsButton", hud, new Vector3(2.5f, -4.5f, 0)); // the prize flies to its x, y in front of the camera: lower right
         present.text = Label("PrizeText", hud);
         present.text.transform.localScale = Vector3.zero;
 
