@@ -161,7 +161,7 @@ public static partial class MainSceneBuilder
     {
         var env = Add<EnviromentManager>("EnviromentManager");
         env.rain = Add<ParticleSystem>("Rain", env.transform, new Vector3(0, 10, 0));
-        env.rainDuration = 4;
+        env.baseRainDuration = 4;
         env.tornado = Solid("Tornado", env.transform, new Vector3(0, 0.75f, 0), new Vector3(1.5f, 1.5f, 1.5f));
         env.tornado.AddComponent<MeshRenderer>().sharedMaterial = Art<Material>("Tornado");
         env.tornado.SetActive(false);

@@ -59,7 +59,7 @@ public class AchievementManager : MonoBehaviour
         BoosterManager.CoinWallActivated+=OnCoinWallActivated;
         BoosterManager.CoinRainActivated+=OnCoinRainActivated;
         
-        CollectionUI.ClaimedReward+=OnTierClaimed;
+        Collection.TierCompleted+=OnTierClaimed;
 
         GameManager.ComboCompleted+=OnComboCompleted;
 
@@ -73,6 +73,22 @@ public class AchievementManager : MonoBehaviour
         // Looked up in Start rather than Awake so GameServicesManager.Awake has already set its
         // instance. Handlers still return early while this is null.
         gameService = GameServicesManager.instance;
+    }
+
+    private void Update()
+    {
+        // Destroyed items are reported once no item has been lost for updateInterval seconds.
+        if (itemsDestroyedCombo)
+        {
+            itemsDestroyedComboTimer -= Time.deltaTime;
+
+            if (itemsDestroyedComboTimer <= 0)
+            {
+                DestroyedItems(itemsDestroyedCounter);
+                itemsDestroyedCombo = false;
+                itemsDestroyedCounter = 0;
+            }
+        }
     }
 
     private void OnDestroy()
@@ -89,7 +105,7 @@ public class AchievementManager : MonoBehaviour
         BoosterManager.CoinWallActivated-=OnCoinWallActivated;
         BoosterManager.CoinRainActivated-=OnCoinRainActivated;
         
-        CollectionUI.ClaimedReward-=OnTierClaimed;
+        Collection.TierCompleted-=OnTierClaimed;
 
         GameManager.ComboCompleted-=OnComboCompleted;
 
@@ -377,7 +393,7 @@ public class AchievementManager : MonoBehaviour
         // The sender must be a Collection. Any other sender makes collection null, and the switch
         // then throws.
         Collection collection = sender as Collection;
-        int tier = 0;
+        int tier = collection.currentTier;
 
         switch (collection.AchievementID)
         {
@@ -470,7 +486,7 @@ public class AchievementManager : MonoBehaviour
         // unlocks.
         for(int i = 0; i < CollectionsManager.instance.Collections.Count; i++)
         {
-            int unlockedTier = 0;
+            int unlockedTier = CollectionsManager.instance.Collections[i].currentTier;
 
             if(unlockedTier < tier)
                 return;

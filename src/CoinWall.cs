@@ -19,10 +19,12 @@ public class CoinWall : MonoBehaviour {
 
 	private void Awake() {
 		RewardManager.IncreasedCoinWallDuration += OnCoinWallDurationExtended;
+		Persistence.FinishedLoadingPlayerData += OnCoinWallDurationExtended;
 	}
 
 	private void OnDestroy() {
 		RewardManager.IncreasedCoinWallDuration -= OnCoinWallDurationExtended;
+		Persistence.FinishedLoadingPlayerData -= OnCoinWallDurationExtended;
 	}
 
 	// Use this for initialization

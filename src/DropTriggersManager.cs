@@ -86,6 +86,8 @@ public class DropTriggersManager : MonoBehaviour {
         Spawner.DroppedCoin += OnSpawnedCoin;
         RewardManager.IncreasedPrizeDrop += OnPrizeDropIncreased;
         RewardManager.IncreasedSpecialCoinsDrop += OnSpecialCoinsDropIncreased;
+        Persistence.FinishedLoadingPlayerData += OnPrizeDropIncreased;
+        Persistence.FinishedLoadingPlayerData += OnSpecialCoinsDropIncreased;
 
         // Keeps the configured thresholds so the reward multipliers always scale from the base
         // value rather than compounding.
@@ -106,6 +108,8 @@ public class DropTriggersManager : MonoBehaviour {
 
         RewardManager.IncreasedPrizeDrop -= OnPrizeDropIncreased;
         RewardManager.IncreasedSpecialCoinsDrop -= OnSpecialCoinsDropIncreased;
+        Persistence.FinishedLoadingPlayerData -= OnPrizeDropIncreased;
+        Persistence.FinishedLoadingPlayerData -= OnSpecialCoinsDropIncreased;
     }
 
     void OnCollectedCoin(object sender, CoinEventArgs e) {

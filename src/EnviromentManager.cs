@@ -6,7 +6,8 @@ public class EnviromentManager : MonoBehaviour {
 
 	[Header("Rain")]
 	public ParticleSystem rain;
-	public float rainDuration;
+	public float baseRainDuration;
+	public float rainDuration { get { return baseRainDuration * RewardManager.instance.rewardData.increaseCoinRainDurationFactor; } }
 	[Header("Tornado")]
 	public GameObject tornado;
 	public float tornadoDuration;

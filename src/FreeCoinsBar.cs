@@ -31,7 +31,7 @@ public class FreeCoinsBar : MonoBehaviour {
 
   /// <summary>
   /// Runs before Start, which then overwrites the sped-up fill time with the unscaled hours and
-  /// minutes.
+  /// minutes until OnLoadedData applies the speed again.
   /// </summary>
   void Awake() {
     SetSpeed();
@@ -44,9 +44,11 @@ public class FreeCoinsBar : MonoBehaviour {
   void OnDestroy() {
     Persistence.FinishedLoadingPlayerData -= OnLoadedData;
     RewardManager.IncreasedFreeCoinsSpeed -= OnSpeedIncreased;
+    Save();
   }
 
   void OnLoadedData(object sender, System.EventArgs e) {
+    SetSpeed();
     SetLabel();
   }
 
@@ -69,6 +71,7 @@ public class FreeCoinsBar : MonoBehaviour {
       Save();
       ScheduleNotification();
     } else {
+      RecalculateTime();
     }
   }
 

@@ -36,6 +36,8 @@ public class LevelManager : ScriptableObject
 	[Space(10)]
 	public List<PlayerLevel> levels;
 	
+	private Dictionary<int, PlayerLevel> generatedLevels = new Dictionary<int, PlayerLevel>();
+	
 	public PlayerLevel GetLevel(int levelNumber)
 	{
 		PlayerLevel playerLvl = null;
@@ -51,16 +53,16 @@ public class LevelManager : ScriptableObject
 		
 		// Levels past the table are generated: last entry's reward, XP growing linearly, and a
 		// random drop coin. E.g. 20 entries, last needs 1000, difference 50: level 23 needs 1150.
-		if(levelNumber >= levels.Count && playerLvl == null)
+		if(levelNumber >= levels.Count && playerLvl == null && !generatedLevels.TryGetValue(levelNumber, out playerLvl))
 		{
 			playerLvl = new PlayerLevel();
+			generatedLevels[levelNumber] = playerLvl;
 			
 			// Throws on an empty list.
 			playerLvl.coinReward = levels[levels.Count - 1].coinReward;
 			playerLvl.levelNumber = levelNumber;
 			playerLvl.xpRequired = levels[levels.Count - 1].xpRequired + (differenceBetweenUnlimitedLevels * (levelNumber - levels.Count));
-			// A new random drop coin is picked on every call, so repeated lookups of the same
-			// generated level can differ.
+			// The drop coin is picked once; later lookups of the level get this same entry.
 			playerLvl.coinDropReward = DropChanceManager.instance.GetRandomCoinType(); 
 		}
 		else if(playerLvl == null)

@@ -161,7 +161,7 @@ public class Player : MonoBehaviour
 
 		lvlUpRewardClaimed = true;
 		
-		data.coins += LevelManager.instance.GetLevel(data.currentLevel).coinReward;
+		IncreaseReduceCoins(LevelManager.instance.GetLevel(data.currentLevel).coinReward);
 
 		// Bonus coins grow with level: 3 up to level 5, 4 for 6..10, 5 above 10.
 		int coins = 3;

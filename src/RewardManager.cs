@@ -165,13 +165,12 @@ public class RewardManager : MonoBehaviour {
                 IncreasedShakeMeterSpeed(this, null);
                 break;
             case CollectionReward.IncreasePrizeDropPercentage:
-                // RoundToInt snaps the result to a whole number: tier 3 gives 0.7, which rounds to
-                // 1, and tier 6 gives 0.4, which rounds to 0.
-                rewardData.fasterPrizeDropPercentage = Mathf.RoundToInt( 1f - (.1f * currentTier));
+                // Tier 3 gives 0.7, so a threshold of 70 becomes 49.
+                rewardData.fasterPrizeDropPercentage = 1f - (.1f * currentTier);
                 IncreasedPrizeDrop(this, null);
                 break;
             case CollectionReward.IncreaseSpecialCoinPercentage:
-                rewardData.fasterSpecialCoinDropPercentage = Mathf.RoundToInt( 1f - (.1f * currentTier));
+                rewardData.fasterSpecialCoinDropPercentage = 1f - (.1f * currentTier);
                 IncreasedSpecialCoinsDrop(this, null);
                 break;
             case CollectionReward.IncreaseFreeCoinsSpeed:
@@ -187,7 +186,8 @@ public class RewardManager : MonoBehaviour {
                 DecreasedBoosterCost(this, null);
                 break;
             case CollectionReward.IncreaseCoinRainDuration:
-                // These reward values are stored, but no event is raised for them.
+                // These reward values are stored, but no event is raised for them: the coin rain
+                // reads them when it starts.
                 rewardData.increaseCoinRainDurationFactor = 1 + (.1f * currentTier);
                 break;
             case CollectionReward.IncreaseCoinRainAmount:

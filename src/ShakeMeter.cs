@@ -58,6 +58,7 @@ public class ShakeMeter : MonoBehaviour
         Destroyer.DestroyedCoin += OnCoinDestroyed;
         Destroyer.DestroyedPrize += OnDestroyedPrize;
         RewardManager.IncreasedShakeMeterSpeed += OnShakeMeterSpeedIncreased;
+        Persistence.FinishedLoadingPlayerData += OnShakeMeterSpeedIncreased;
 
         BoosterManager.FillShakeMeterActivated += OnActivatedFillShakeMeter;
 
@@ -76,6 +77,7 @@ public class ShakeMeter : MonoBehaviour
         Destroyer.DestroyedCoin -= OnCoinDestroyed;
         Destroyer.DestroyedPrize -= OnDestroyedPrize;
         RewardManager.IncreasedShakeMeterSpeed -= OnShakeMeterSpeedIncreased;
+        Persistence.FinishedLoadingPlayerData -= OnShakeMeterSpeedIncreased;
 
         BoosterManager.FillShakeMeterActivated -= OnActivatedFillShakeMeter;
     }
@@ -275,8 +277,9 @@ public class ShakeMeter : MonoBehaviour
         lowShakeThreshold = baseLowShakeThreshold * RewardManager.instance.rewardData.shakeMeterAdjustment;
         mediumShakeThreshold = baseMediumShakeThreshold * RewardManager.instance.rewardData.shakeMeterAdjustment;
         highShakeThreshold = baseHighShakeThreshold * RewardManager.instance.rewardData.shakeMeterAdjustment;
-        // Markers are moved but labels and slider maxValue are not refreshed here.
+        slider.maxValue = highShakeThreshold;
         InitLines();
+        SetLabels();
     }
     #endregion
 }

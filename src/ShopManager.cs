@@ -40,6 +40,7 @@ public class ShopManager : MonoBehaviour
         }
 
         RewardManager.DecreasedBoosterCost += OnDecreasedBoosterCost;
+        Persistence.FinishedLoadingPlayerData += OnLoadedData;
         Billing.DidFinishRequestForBillingProductsEvent += OnRequestProductsComplete;
         Billing.DidFinishProductPurchaseEvent += OnBoughtItem;
     }
@@ -47,6 +48,7 @@ public class ShopManager : MonoBehaviour
     private void OnDestroy()
     {
         RewardManager.DecreasedBoosterCost -= OnDecreasedBoosterCost;
+        Persistence.FinishedLoadingPlayerData -= OnLoadedData;
         Billing.DidFinishRequestForBillingProductsEvent -= OnRequestProductsComplete;
         Billing.DidFinishProductPurchaseEvent -= OnBoughtItem;
     }
@@ -143,8 +145,6 @@ public class ShopManager : MonoBehaviour
             {
                 if (_transaction.ProductIdentifier == products[i].ProductIdentifier)
                 {
-                    CompletedPurchase(products[i], null);
-
                     int coins = 0;
                     int alternate = 0;
 
@@ -182,6 +182,7 @@ public class ShopManager : MonoBehaviour
                     blockAll.gameObject.SetActive(false);
                     Player.instance.IncreaseReduceCoins(coins);
                     Player.instance.IncreaseReduceAlternateCurrency(alternate);
+                    CompletedPurchase(products[i], null);
                 }
             }
         }
@@ -207,6 +208,25 @@ public class ShopManager : MonoBehaviour
         {
             UIManager.instance.PulseAllAlternateCurrencyLabels();
             UIManager.instance.ShowShop(true);
+        }
+    }
+
+    /// <summary>
+    /// The booster discount is kept only in the prices, so after a load each completed tier that
+    /// gave it lowers them again.
+    /// </summary>
+    private void OnLoadedData(object sender, EventArgs e)
+    {
+        for (int i = 0; i < CollectionsManager.instance.Collections.Count; i++)
+        {
+            Collection collection = CollectionsManager.instance.Collections[i];
+            for (int z = 0; z < collection.currentTier; z++)
+            {
+                if (collection.Tiers[z].CollectionReward == CollectionReward.DecreaseBoosterCost)
+                {
+                    OnDecreasedBoosterCost(this, null);
+                }
+            }
         }
     }
 

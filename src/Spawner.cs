@@ -438,12 +438,7 @@ public class Spawner : MonoBehaviour
 
         GameObject oldCoin = coin.gameObject;
 
-        // Only one pending morph is remembered; a second morph before ChangeCoin runs makes the
-        // first coin take the second's look, or never change.
-        this.newCoin = newCoin;
-        lastCoin = coin;
-
-        lastCoin.mainTransformEffect.Play();
+        coin.mainTransformEffect.Play();
 
         // Scales toward the prefab's transform scale; on completion iTween calls ChangeCoin on
         // this object by name, so the method must keep that name.
@@ -455,24 +450,24 @@ public class Spawner : MonoBehaviour
         "time", 0.66f,
         "easetype", iTween.EaseType.easeInOutBounce,
         "oncomplete", "ChangeCoin",
-        "oncompletetarget", this.gameObject));
+        "oncompletetarget", this.gameObject,
+        "oncompleteparams", coin));
     }
-    GameObject newCoin;
-    Coin lastCoin;
 
-    void ChangeCoin()
+    void ChangeCoin(Coin coin)
     {
-        StartCoroutine(Change());
+        StartCoroutine(Change(coin));
     }
-    IEnumerator Change()
+    IEnumerator Change(Coin coin)
     {
-        lastCoin.mainTransformEffect.Stop();
-        lastCoin.secondaryTransformEffect.Play();
+        GameObject newCoin = specialCoins.Find(x => x.data.type == coin.data.type).gameObject;
+        coin.mainTransformEffect.Stop();
+        coin.secondaryTransformEffect.Play();
         yield return new WaitForSeconds(0.1f);
         // Shared mesh and material are assigned, so the coin uses the prefab's assets without
         // copies.
-        lastCoin.GetComponent<MeshFilter>().sharedMesh = newCoin.GetComponent<MeshFilter>().sharedMesh;
-        lastCoin.GetComponent<MeshRenderer>().sharedMaterial = newCoin.GetComponent<MeshRenderer>().sharedMaterial;
+        coin.GetComponent<MeshFilter>().sharedMesh = newCoin.GetComponent<MeshFilter>().sharedMesh;
+        coin.GetComponent<MeshRenderer>().sharedMaterial = newCoin.GetComponent<MeshRenderer>().sharedMaterial;
     }
     Material current;
     void ValueTo(float newValue)

@@ -31,7 +31,7 @@ public class UserDataTracker : MonoBehaviour {
 		BoosterManager.CoinWallPurchased += OnCoinWallPurchased;
 		BoosterManager.CoinRainPurchased += OnCoinRainPurchased;
 		BoosterManager.PrizeDropPurchased += OnPrizeDropPurchased;
-		CollectionUI.ClaimedReward += OnRewardClaimed;
+		Collection.TierCompleted += OnRewardClaimed;
 		Collection.CollectionMaxedOut += OnCollectionMaxedOut;
 	}
 	
@@ -48,7 +48,7 @@ public class UserDataTracker : MonoBehaviour {
 		BoosterManager.CoinWallPurchased -= OnCoinWallPurchased;
 		BoosterManager.CoinRainPurchased -= OnCoinRainPurchased;
 		BoosterManager.PrizeDropPurchased -= OnPrizeDropPurchased;
-		CollectionUI.ClaimedReward -= OnRewardClaimed;
+		Collection.TierCompleted -= OnRewardClaimed;
 		Collection.CollectionMaxedOut -= OnCollectionMaxedOut;
 	}
 

@@ -203,10 +203,14 @@ public class BoardTests : GameTest
 		int prizes = UnityEngine.Object.FindObjectsOfType<Prize>().Length;
 		Drop(CoinType.Normal, 0, -11);
 		Drop(CoinType.Normal, -6, 0);
+		Func<Coin, bool> special = c => c.name == "Chip(Clone)" && c.data.type != CoinType.Normal;
+		Until(() => Count(special) == 1);
+		triggers.CounterSpawned = triggers.spawnTriggerAmount + 1; // a second morph while the first chip still scales
 		Wait(1.5f);
-		Coin morphed = UnityEngine.Object.FindObjectsOfType<Coin>().Single(c => c.name == "Chip(Clone)" && c.data.type != CoinType.Normal);
-		Assert.Equal(morphed.data.type + "Chip", morphed.GetComponent<MeshRenderer>().sharedMaterial.name);
-		Assert.Contains("Returning CoinType: " + morphed.data.type, Log);
+		Coin[] morphed = UnityEngine.Object.FindObjectsOfType<Coin>().Where(special).ToArray();
+		Assert.Equal(2, morphed.Length);
+		Assert.All(morphed, m => Assert.Equal(m.data.type + "Chip", m.GetComponent<MeshRenderer>().sharedMaterial.name));
+		Assert.All(morphed, m => Assert.Contains("Returning CoinType: " + m.data.type, Log));
 		Assert.Equal(prizes + 1, UnityEngine.Object.FindObjectsOfType<Prize>().Length);
 	}
 

@@ -169,6 +169,45 @@ public class CollectionTests : GameTest
 		finally { Collection.TierCompleted -= record; }
 	}
 
+	// Every tier of every collection completed: the rewards take effect at once and again after a
+	// load (back to the menu and in again). Tier 3 drop factors 0.7 (70 gives 49), the shake meter
+	// at 0.7 with its bar and labels, rain 1.1 times as long, the coin wall 2 s longer, the free
+	// coins bar filling in 0.8 of the time, boosters 1 gold cheaper.
+	[Fact]
+	public void RewardsTakeEffectAndLastAfterLoad()
+	{
+		EnterGame();
+		var cs = CollectionsManager.instance.Collections;
+		cs[0].tiers[0].CollectionReward = CollectionReward.IncreaseCoinRainDuration;
+		cs[0].tiers[1].CollectionReward = CollectionReward.IncreaseFreeCoinsSpeed;
+		cs[0].tiers[2].CollectionReward = CollectionReward.IncreasePrizeDropPercentage;
+		cs[1].tiers[2].CollectionReward = CollectionReward.IncreaseSpecialCoinPercentage;
+		int[] prices = ShopManager.instance.boosters.Select(b => b.alternateCurrencyPrice).ToArray();
+		Find<ShakeMeter>().Progress = 22;
+		foreach (Collection c in cs)
+		{
+			c.collected = Enumerable.Repeat(3, c.collected.Length).ToArray();
+			for (int i = 0; i < 3; i++) c.CheckIfTierComplete();
+		}
+		Check();
+		Run("press UIManager LoadMainMenu", "wait 3", "press MainMenuManager LoadGame", "wait 5");
+		Check();
+
+		void Check()
+		{
+			var meter = Find<ShakeMeter>();
+			Assert.Equal(21, meter.slider.maxValue, 3);
+			Assert.Equal(7, meter.lowShakeThreshold, 3);
+			Assert.Equal(Color.white, meter.highLabel.color);
+			Assert.Equal(4.4f, EnviromentManager.instance.rainDuration, 3);
+			Assert.Equal(12, Find<CoinWall>().duration);
+			Assert.Equal(TimeSpan.FromMinutes(24), typeof(FreeCoinsBar).GetField("timeToFill", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<FreeCoinsBar>()));
+			var d = (DropTriggerData)typeof(DropTriggersManager).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<DropTriggersManager>());
+			Assert.Equal((49, 49), (d.destroyTriggerAmount, d.collectTriggerAmount));
+			Assert.Equal(prices.Select(p => p - 1), ShopManager.instance.boosters.Select(b => b.alternateCurrencyPrice));
+		}
+	}
+
 	// Each reward is set from the collection's tier number (here 6), not added on.
 	[Fact]
 	public void RewardValues()
@@ -182,8 +221,8 @@ public class CollectionTests : GameTest
 			(CollectionReward.IncreaseHighValueCoinValue, d => d.addedHighValueCoinsValue, 6),
 			(CollectionReward.IncreaseShakeForce, d => d.shakeForceMultiplier, 1.6f),
 			(CollectionReward.IncreaseShakeMeterSpeed, d => d.shakeMeterAdjustment, 0.4f),
-			(CollectionReward.IncreasePrizeDropPercentage, d => d.fasterPrizeDropPercentage, 0),
-			(CollectionReward.IncreaseSpecialCoinPercentage, d => d.fasterSpecialCoinDropPercentage, 0),
+			(CollectionReward.IncreasePrizeDropPercentage, d => d.fasterPrizeDropPercentage, 0.4f),
+			(CollectionReward.IncreaseSpecialCoinPercentage, d => d.fasterSpecialCoinDropPercentage, 0.4f),
 			(CollectionReward.IncreaseFreeCoinsSpeed, d => d.reduceFreeCoinMeterTime, 0.4f),
 			(CollectionReward.IncreaseFreeCoinsLimit, d => d.extraFreeCoins, 12),
 			(CollectionReward.IncreaseCoinRainDuration, d => d.increaseCoinRainDurationFactor, 1.6f),

@@ -33,6 +33,7 @@ public class ProgressTests : GameTest
 		int coins = Data.coins, chips = Count<Coin>(c => c.data.type == CoinType.Normal), xp = Count<Coin>(c => c.data.type == CoinType.XP);
 		Run("press Player OnContinueLevelUp", "press Player OnContinueLevelUp");
 		Assert.Equal(coins + 10, Data.coins); // level 1's reward, claimed once
+		Assert.Equal(Data.coins.ToString("n0"), Label("CoinLabel").text);
 		Run("wait 0.5");
 		Assert.Equal(chips + 3, Count<Coin>(c => c.data.type == CoinType.Normal));
 		Assert.Equal(xp + 1, Count<Coin>(c => c.data.type == CoinType.XP)); // level 1's special chip
@@ -100,12 +101,13 @@ public class ProgressTests : GameTest
 		Assert.False(File.Exists(Path.Combine(dataPath, "SaveData.bytes")));
 
 		Billing.payNextPurchase = true;
-		Run("press alternate2 Clicked", "wait 0.1");
-		Billing.payNextPurchase = true;
 		Run("press coins3 Clicked", "wait 0.1");
+		Billing.payNextPurchase = true;
+		Run("press alternate2 Clicked", "wait 0.1");
 		Assert.Equal((coins + 1500, gold + 120), (Data.coins, Data.alternateCurrency));
 		Assert.Null(GameObject.Find("BlockAll"));
-		Assert.True(File.Exists(Path.Combine(dataPath, "SaveData.bytes")));
+		PlayerData saved = SaveLoadManager.LoadSaveData().playerData; // the save holds what was bought
+		Assert.Equal((Data.coins, Data.alternateCurrency), (saved.coins, saved.alternateCurrency));
 	}
 
 	[Fact]
@@ -135,6 +137,7 @@ public class ProgressTests : GameTest
 		Assert.Same(m.levels[2], m.GetLevel(3)); // in the table although not below its size
 		PlayerLevel p = m.GetLevel(5);
 		Assert.Equal((5, 400, 30), (p.levelNumber, p.xpRequired, p.coinReward)); // 300 + 50 * (5 - 3)
+		Assert.Same(p, m.GetLevel(5)); // made once: every caller names the same drop chip
 		Assert.Same(m.levels[2], m.GetLevel(0)); // no entry below the table size: the last one
 	}
 
@@ -168,5 +171,14 @@ public class ProgressTests : GameTest
 		Run("pause");
 		Assert.InRange(TimeSpan.Parse(PlayerPrefs.GetString("freeChipsTimer")).TotalMinutes, 35, 35.5);
 		Assert.InRange((DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("lastDate"))).TotalSeconds, 0, 5);
+
+		// 6 minutes in the background are credited on return; a cash-out is kept when the bar is
+		// destroyed on leaving for the menu.
+		Run("press FreeCoinsBar CashOut", "pause");
+		PlayerPrefs.SetString("lastDate", DateTime.Now.AddMinutes(-6).ToString());
+		Run("resume");
+		Assert.Equal("10", bar.label.text);
+		Run("press FreeCoinsBar CashOut", "press UIManager LoadMainMenu", "wait 3", "press MainMenuManager LoadGame", "wait 5");
+		Assert.Equal("0", Find<FreeCoinsBar>().label.text);
 	}
 }

@@ -36,6 +36,44 @@ public class ServiceTests : GameTest
 		Assert.Contains("[PlayGames] leaderboards: [YOUR_LEADERBOARD_ID_01, 100]", Log);
 	}
 
+	// Items lost one after another are reported once none is lost for a moment: the 100th unlocks ID_16.
+	[Fact]
+	public void DestroyedItemsAchievement()
+	{
+		var play = PlayGamesPlatform.Instance = new PlayGamesPlatform();
+		EnterGame();
+		for (int i = 0; i < 99; i++) UserDataTracker.instance.data.DestroyedCoins++;
+		Tray.Chip(CoinType.Normal, new Vector3(-6, 1, 0));
+		Run("wait 1");
+		Assert.True(play.GetAchievement("YOUR_ACHIEVEMENT_ID_16").IsUnlocked);
+	}
+
+	// Every collection at tier 1 unlocks ID_40; the Sheriff Badge at tier 3 its own ID_33, while
+	// the others stay at tier 1 (no ID_41). Each tier counts as a claimed reward.
+	[Fact]
+	public void CollectionAchievements()
+	{
+		var play = PlayGamesPlatform.Instance = new PlayGamesPlatform();
+		EnterGame();
+		UserData stats = UserDataTracker.instance.data;
+		int claimed = stats.CollectionRewardsClaimed;
+		var cs = CollectionsManager.instance.Collections;
+		foreach (Collection c in cs)
+		{
+			c.collected = Enumerable.Repeat(1, c.collected.Length).ToArray();
+			c.CheckIfTierComplete();
+		}
+		Assert.True(play.GetAchievement("YOUR_ACHIEVEMENT_ID_40").IsUnlocked);
+		cs[0].collected = new[] { 3, 3, 3 };
+		cs[0].CheckIfTierComplete();
+		Assert.False(play.GetAchievement("YOUR_ACHIEVEMENT_ID_33").IsUnlocked);
+		cs[0].CheckIfTierComplete();
+		Assert.True(play.GetAchievement("YOUR_ACHIEVEMENT_ID_33").IsUnlocked);
+		Assert.False(play.GetAchievement("YOUR_ACHIEVEMENT_ID_41").IsUnlocked);
+		Assert.Equal(claimed + 5, stats.CollectionRewardsClaimed);
+		Run("wait 1");
+	}
+
 	string[] Tips() => Object.FindObjectsOfType<ToolTip>().Select(t => t.name).ToArray();
 
 	[Fact]

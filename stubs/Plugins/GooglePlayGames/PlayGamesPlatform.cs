@@ -1,6 +1,7 @@
-// Stand-in for Google Play Games: a local sign-in service that keeps achievements and leaderboard scores in memory.
+// Stand-in for Google Play Games: a local sign-in service that keeps achievements and leaderboard scores in PlayerPrefs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using GooglePlayGames.BasicApi;
 
@@ -27,6 +28,30 @@ namespace GooglePlayGames
         public readonly Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
         public readonly Dictionary<string, long> scores = new Dictionary<string, long>(); // best score per leaderboard
         bool authenticated;
+        bool loaded;
+
+        // Read back from PlayerPrefs ("id,unlocked,steps;..." and "leaderboard,best;...") on first use.
+        void Load()
+        {
+            if (loaded) return;
+            loaded = true;
+            foreach (string[] f in Entries("PlayGamesAchievements"))
+            {
+                Achievement a = GetAchievement(f[0]);
+                a.IsUnlocked = f[1] == "1";
+                a.CurrentSteps = int.Parse(f[2]);
+            }
+            foreach (string[] f in Entries("PlayGamesScores")) scores[f[0]] = long.Parse(f[1]);
+        }
+
+        static IEnumerable<string[]> Entries(string key) =>
+            PlayerPrefs.GetString(key).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(e => e.Split(','));
+
+        void Save()
+        {
+            PlayerPrefs.SetString("PlayGamesAchievements", string.Join(";", achievements.Values.Select(a => a.Id + "," + (a.IsUnlocked ? 1 : 0) + "," + a.CurrentSteps)));
+            PlayerPrefs.SetString("PlayGamesScores", string.Join(";", scores.Select(s => s.Key + "," + s.Value)));
+        }
 
         public static PlayGamesPlatform Activate()
         {
@@ -35,6 +60,7 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback)
         {
+            Load();
             if (!authenticated) Debug.Log("[PlayGames] signed in as Local Player");
             authenticated = true;
             callback(true);
@@ -53,6 +79,7 @@ namespace GooglePlayGames
 
         public Achievement GetAchievement(string id)
         {
+            Load();
             if (!achievements.TryGetValue(id, out Achievement a))
                 achievements[id] = a = new Achievement { Id = id, Name = id };
             return a;
@@ -60,19 +87,20 @@ namespace GooglePlayGames
 
         public void UnlockAchievement(string id, Action<bool> callback)
         {
-            if (authenticated) GetAchievement(id).IsUnlocked = true;
+            if (authenticated) { GetAchievement(id).IsUnlocked = true; Save(); }
             callback?.Invoke(authenticated);
         }
 
         public void IncrementAchievement(string id, int steps, Action<bool> callback)
         {
-            if (authenticated) GetAchievement(id).CurrentSteps += steps;
+            if (authenticated) { GetAchievement(id).CurrentSteps += steps; Save(); }
             callback?.Invoke(authenticated);
         }
 
         public void ReportScore(long score, string leaderboard, Action<bool> callback)
         {
-            if (authenticated && (!scores.TryGetValue(leaderboard, out long best) || score > best)) scores[leaderboard] = score;
+            Load();
+            if (authenticated && (!scores.TryGetValue(leaderboard, out long best) || score > best)) { scores[leaderboard] = score; Save(); }
             callback?.Invoke(authenticated);
         }
 
