@@ -48,7 +48,7 @@ public static class GameHost
                 case "pause": Engine.ApplicationPause(true); break;
                 case "resume": Engine.ApplicationPause(false); break;
                 case "show": Console.Write(Show()); break;
-                case "quit": Application.Quit(); return false;
+                case "quit": Engine.ApplicationPause(true); Application.Quit(); return false;
                 default: throw new FormatException("unknown command");
             }
         }
@@ -69,7 +69,7 @@ public static class GameHost
             MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == n);
             if (m == null) continue;
             Type t = n == 0 ? null : m.GetParameters()[0].ParameterType;
-            object[] args = n == 0 ? null : new[] { t.IsEnum ? Enum.Parse(t, arg, true) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
+            object[] args = n == 0 ? null : new[] { t.IsEnum ? Enum.Parse(t, arg, true) : t == typeof(Vector2) ? new Vector2(Num(arg.Split(',')[0]), Num(arg.Split(',')[1])) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
             if (m.Invoke(c, args) is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
             return;
         }

@@ -40,8 +40,8 @@ public static partial class MainSceneBuilder
         spawner.coinPrefab = Chip.GetComponent<Coin>();
         spawner.specialCoins = Chips.Where(c => c.Key != CoinType.Normal).Select(c => c.Value.GetComponent<Coin>()).ToList();
         spawner.emptyPrizePrefab = Prefabs.Prize.GetComponent<Prize>();
-        spawner.minPos = new Vector3(-6, 0, -12); // morphing picks any chip on the table
-        spawner.maxPos = new Vector3(6, 0, 9);
+        spawner.minPos = new Vector3(-4, 0, -9.5f); // morphing picks any chip on the board
+        spawner.maxPos = new Vector3(4, 0, 8);
         spawner.spawnBounds = Box(Go("SpawnBounds", spawner.transform, new Vector3(0, 1.5f, -0.75f)), new Vector3(7.5f, 3, 3.5f), true);
         spawner.hitDetectionOn = 1; // Default layer: board, dozer, chips, prizes
         spawner.testRadius = 2.5f;
@@ -123,7 +123,7 @@ public static partial class MainSceneBuilder
         Box(Add<CollectionTray>("CollectionTray", table, new Vector3(0, -15, -20)).gameObject, new Vector3(8, 29, 21), true);
         Box(Add<Destroyer>("DestroyerLeft", table, new Vector3(-14, -15, -5)).gameObject, new Vector3(20, 29, 51), true);
         Box(Add<Destroyer>("DestroyerRight", table, new Vector3(14, -15, -5)).gameObject, new Vector3(20, 29, 51), true);
-        Box(Add<Destroyer>("DestroyerFloor", table, new Vector3(0, -40, 0)).gameObject, new Vector3(2000, 20, 2000), true);
+        Box(Add<Destroyer>("DestroyerFloor", table, new Vector3(0, -120, 0)).gameObject, new Vector3(2000, 20, 2000), true);
         Box(Add<VelocityLimiter>("VelocityLimiter", table, new Vector3(0, 0.5f, -6)).gameObject, new Vector3(8, 1, 7), true);
         return dozer;
     }
@@ -161,6 +161,7 @@ public static partial class MainSceneBuilder
     {
         var env = Add<EnviromentManager>("EnviromentManager");
         env.rain = Add<ParticleSystem>("Rain", env.transform, new Vector3(0, 10, 0));
+        env.rain.playOnAwake = false; // rains only when EnviromentManager starts it
         env.rainDuration = 4;
         env.tornado = Solid("Tornado", env.transform, new Vector3(0, 0.75f, 0), new Vector3(1.5f, 1.5f, 1.5f));
         env.tornado.AddComponent<MeshRenderer>().sharedMaterial = Art<Material>("Tornado");

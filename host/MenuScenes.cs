@@ -23,15 +23,6 @@ public static class MenuScenes
         menu.leaderboardsImage = Add<Image>("LeaderboardsButton", menu.mainMenuAnimator.transform);
         Add<Text>("PlayButtonText", menu.mainMenuAnimator.transform).text = "PLAY";
 
-        var share = Add<ShareManager>("ShareManager");
-        share.storeLinkAndroid = "https://play.google.com/store/apps/details?id=com.coinpusher";
-        share.shareHeader = "Coin Pusher";
-        share.shareMessage = "Come and push some coins with me!";
-        share.rateLinkAndroid = "market://details?id=com.coinpusher";
-        share.facebookUrl = "https://www.facebook.com/coinpusher";
-        share.gop2LinkAndroid = "market://details?id=com.coinpusher2";
-        share.gop3LinkAndroid = "market://details?id=com.coinpusher3";
-
         var upsell = Add<UpsellButtonCorrection>("UpsellButtons", menu.mainMenuAnimator.transform);
         upsell.correctedButtons.Add(new Info { item = Add<RectTransform>("UpsellSingleplayer", upsell.transform), dir = Info.direction.min });
         upsell.correctedButtons.Add(new Info { item = Add<RectTransform>("UpsellMultiplayer", upsell.transform), dir = Info.direction.plus });

@@ -21,6 +21,14 @@ public static class PersistentScene
         services.waitForAutoSignInCheck = 0.5f;
         Root("GoogleAnalyticsV4").AddComponent<GoogleAnalyticsV4>();
         Root("GameSettings").AddComponent<GameSettings>();
+        var share = Root("ShareManager").AddComponent<ShareManager>();
+        share.storeLinkAndroid = "https://play.google.com/store/apps/details?id=com.coinpusher";
+        share.shareHeader = "Coin Pusher";
+        share.shareMessage = "Come and push some coins with me!";
+        share.rateLinkAndroid = "market://details?id=com.coinpusher";
+        share.facebookUrl = "https://www.facebook.com/coinpusher";
+        share.gop2LinkAndroid = "market://details?id=com.coinpusher2";
+        share.gop3LinkAndroid = "market://details?id=com.coinpusher3";
         var sound = Root("SoundManager").AddComponent<SoundManager>();
         sound.soundEffects = System.Array.ConvertAll(Clips, clip =>
         {

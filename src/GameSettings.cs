@@ -8,4 +8,8 @@ public class GameSettings : MonoBehaviour {
 	void Awake() {
 		if (instance == null) { instance = this; } else { Destroy(this); }
 	}
+
+	public void SetSfxVolume(float volume) { data.SfxVolume = volume; }
+
+	public void SetVibration(bool on) { data.Vibration = on; }
 }

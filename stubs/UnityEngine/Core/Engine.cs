@@ -55,7 +55,7 @@ namespace UnityEngine
             try { build(); }
             finally { buildList = prevList; SceneManager.building = prevTarget; }
             foreach (var c in list)
-                if (c is MonoBehaviour mb && !mb.destroyed && mb.gameObject.activeInHierarchy) ActivateOne(mb);
+                if (!c.destroyed && c.gameObject.activeInHierarchy) ActivateOne(c);
         }
 
         public static GameObject NewPrefab(string name) => new GameObject(name, (SceneData)null);
@@ -142,7 +142,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb) behaviours.Add(mb);
             if (!c.gameObject.IsLive) return;
             if (buildList != null) buildList.Add(c);
-            else if (c is MonoBehaviour m && c.gameObject.activeInHierarchy) ActivateOne(m);
+            else if (c.gameObject.activeInHierarchy) ActivateOne(c);
         }
 
         static IEnumerable<Component> Hierarchy(GameObject go)
@@ -158,11 +158,13 @@ namespace UnityEngine
             var list = Hierarchy(go).ToList();
             if (buildList != null) { buildList.AddRange(list); return; }
             foreach (var c in list)
-                if (c is MonoBehaviour mb && !mb.destroyed && mb.gameObject.activeInHierarchy) ActivateOne(mb);
+                if (!c.destroyed && c.gameObject.activeInHierarchy) ActivateOne(c);
         }
 
-        static void ActivateOne(MonoBehaviour mb)
+        static void ActivateOne(Component c)
         {
+            if (c is ParticleSystem ps && ps.playOnAwake) ps.Play();
+            if (c is not MonoBehaviour mb) return;
             if (!mb.awoken)
             {
                 mb.awoken = true;

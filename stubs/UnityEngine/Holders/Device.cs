@@ -22,14 +22,15 @@ namespace UnityEngine
         public static readonly List<string> Calls = new List<string>();
         readonly string className;
         AndroidJavaObject(string className, bool record) { this.className = className; }
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; Calls.Add("new " + className + "(" + string.Join(", ", args) + ")"); }
-        void Record(string method, object[] args) => Calls.Add(className + "." + method + "(" + string.Join(", ", args) + ")");
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; Log("new " + className + "(" + string.Join(", ", args) + ")"); }
+        void Record(string method, object[] args) => Log(className + "." + method + "(" + string.Join(", ", args) + ")");
+        static void Log(string call) { Calls.Add(call); Debug.Log("[Android] " + call); }
         public override string ToString() => className;
         static T Default<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name, false) : typeof(T) == typeof(string) ? (T)(object)name : default;
 
         public void Call(string method, params object[] args) => Record(method, args);
         public T Call<T>(string method, params object[] args) { Record(method, args); return Default<T>(className + "." + method + "(...)"); }
-        public T GetStatic<T>(string field) { Calls.Add(className + "." + field); return Default<T>(className + "." + field); }
+        public T GetStatic<T>(string field) { Log(className + "." + field); return Default<T>(className + "." + field); }
     }
 
     public partial class AndroidJavaClass : AndroidJavaObject

@@ -6,7 +6,7 @@ namespace UnityEngine
     public partial class ParticleSystem : Component
     {
         public float duration = 5, startLifetime = 5;
-        public bool loop = true;
+        public bool loop = true, playOnAwake = true;
         public int maxParticles = 1000;
         bool playing;
         float playedAt;
