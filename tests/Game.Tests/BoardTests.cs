@@ -34,9 +34,6 @@ public class BoardTests : GameTest
 
 	static int Count(Func<Coin, bool> match) => UnityEngine.Object.FindObjectsOfType<Coin>().Count(match);
 
-	static DropTriggerData Triggers() => (DropTriggerData)typeof(DropTriggersManager)
-		.GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<DropTriggersManager>());
-
 	// The board loaded and the dozer held still, so no chip falls but the test's own.
 	PlayerData StillBoard()
 	{

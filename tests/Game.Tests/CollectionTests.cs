@@ -202,7 +202,7 @@ public class CollectionTests : GameTest
 			Assert.Equal(4.4f, EnviromentManager.instance.rainDuration, 3);
 			Assert.Equal(12, Find<CoinWall>().duration);
 			Assert.Equal(TimeSpan.FromMinutes(24), typeof(FreeCoinsBar).GetField("timeToFill", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<FreeCoinsBar>()));
-			var d = (DropTriggerData)typeof(DropTriggersManager).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<DropTriggersManager>());
+			DropTriggerData d = Triggers();
 			Assert.Equal((49, 49), (d.destroyTriggerAmount, d.collectTriggerAmount));
 			Assert.Equal(prices.Select(p => p - 1), ShopManager.instance.boosters.Select(b => b.alternateCurrencyPrice));
 		}

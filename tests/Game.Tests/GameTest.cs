@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +38,9 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault();
+
+	protected static DropTriggerData Triggers() => (DropTriggerData)typeof(DropTriggersManager)
+		.GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<DropTriggersManager>());
 
 	public virtual void Dispose()
 	{

@@ -99,7 +99,6 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string leaderboard, Action<bool> callback)
         {
-            Load();
             if (authenticated && (!scores.TryGetValue(leaderboard, out long best) || score > best)) { scores[leaderboard] = score; Save(); }
             callback?.Invoke(authenticated);
         }
