@@ -174,7 +174,7 @@ public class ProgressTests : GameTest
 
 		// 6 minutes in the background are credited on return; a cash-out is kept when the bar is
 		// destroyed on leaving for the menu.
-		Run("press FreeCoinsBar CashOut", "pause");
+		Run("resume", "press FreeCoinsBar CashOut", "pause");
 		PlayerPrefs.SetString("lastDate", DateTime.Now.AddMinutes(-6).ToString());
 		Run("resume");
 		Assert.Equal("10", bar.label.text);

@@ -91,7 +91,7 @@ public class SaveLoadTests : GameTest
 	{
 		Run("press MainMenuManager LoadGame", "wait 1.5", "pause");
 		Assert.False(File.Exists(SaveFile));
-		Run("wait 1");
+		Run("resume", "wait 1");
 		var stats = UserDataTracker.instance.data;
 		stats.ClaimedFreeCoins = 50;
 		stats.CollectionsMaxedOut = 2;

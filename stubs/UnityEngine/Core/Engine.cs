@@ -20,6 +20,7 @@ namespace UnityEngine
         static double fixedTime;
         static readonly Dictionary<Type, Array> found = new Dictionary<Type, Array>();
         static int foundVersion = -1;
+        static bool appPaused;
 
         public static bool QuitRequested { get; internal set; }
 
@@ -40,6 +41,7 @@ namespace UnityEngine
             PlayerPrefs.Clear();
             Application.OpenedURLs.Clear();
             QuitRequested = false;
+            appPaused = false;
             Version++;
         }
 
@@ -98,6 +100,8 @@ namespace UnityEngine
 
         public static void ApplicationPause(bool paused)
         {
+            if (paused == appPaused) return;
+            appPaused = paused;
             foreach (var mb in behaviours.ToArray()) if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Send(mb, "OnApplicationPause", paused);
         }
 

@@ -42,7 +42,7 @@ namespace UnityEngine
             if (root.ownScene != null) root.ownScene = SceneManager.DontDestroy;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])Engine.Find(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Object => (T[])Engine.Find(typeof(T)).Clone();
         public static Object[] FindObjectsOfType(Type type) => Engine.Find(type).Cast<Object>().ToArray();
     }
 
