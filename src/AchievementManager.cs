@@ -145,6 +145,9 @@ public class AchievementManager : MonoBehaviour
     /// </summary>
     private IEnumerator CheckForCoinRainCombo()
     {
+        if (gameService == null)
+            yield break;
+
         if(coinRainCombo)
         {
             gameService.UnlockAchievement("YOUR_ACHIEVEMENT_ID_01");
@@ -435,7 +438,7 @@ public class AchievementManager : MonoBehaviour
 
             case CollectionAchievementID.Diamond:
                 if(tier == 3)
-                    gameService.UnlockAchievement("YOUR_ACHIEVEMENT_ID_39");
+                    gameService.UnlockAchievement("YOUR_ACHIEVEMENT_ID_50");
                 break;
 
             case CollectionAchievementID.RoyalFlushSpades:

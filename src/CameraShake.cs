@@ -21,7 +21,7 @@ public class CameraShake : MonoBehaviour {
   }
 
   public void ShakeCamera(float cameraShakeDuration, float cameraShakeForce, Camera cameraToShake, bool verticalShakeOnly = false) {
-    StartCoroutine(ShakeCameraRoutine(cameraShakeDuration, cameraShakeForce, Camera.main, verticalShakeOnly));
+    StartCoroutine(ShakeCameraRoutine(cameraShakeDuration, cameraShakeForce, cameraToShake, verticalShakeOnly));
   }
 
   /// <summary>

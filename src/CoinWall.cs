@@ -79,9 +79,8 @@ public class CoinWall : MonoBehaviour {
 				rocks[i].Drop();
 			}
 			yield return new WaitForSeconds(0.25f);
-			// Compares the local x to a target given in world coordinates; the loop ends only when
-			// they match exactly.
-			while (pusherLeft.transform.localPosition.x != pusherLeftTarget.x) {
+			// Moves in world coordinates until the pushers reach their targets.
+			while (pusherLeft.transform.position != pusherLeftTarget) {
 				pusherLeft.MovePosition(Vector3.MoveTowards(pusherLeft.transform.position, pusherLeftTarget, Time.deltaTime * 10));
 				pusherRight.MovePosition(Vector3.MoveTowards(pusherRight.transform.position, pusherRightTarget, Time.deltaTime * 10));
 				yield return null;

@@ -92,11 +92,11 @@ public class CollectionUIManager : MonoBehaviour {
 
     public void Reset()
     {
-        // collectionUIs is not cleared, so it keeps references to the destroyed panels.
         for (int i = 0; i < collectionPanels.Count; i++)
         {
             Destroy(collectionPanels[i]);
         }
         collectionPanels.Clear();
+        collectionUIs.Clear();
     }
 }

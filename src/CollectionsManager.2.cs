@@ -87,9 +87,9 @@ public class Persistence : MonoBehaviour {
 
         if (currentSaveData != null) {
             StartCoroutine(LoadSaveData());
+        } else {
+            CollectionsManager.instance.NoPlayerDataFound();
         }
-
-        CollectionsManager.instance.NoPlayerDataFound();
     }
 
     IEnumerator LoadSaveData() {
@@ -197,7 +197,10 @@ public class Persistence : MonoBehaviour {
     }
 
     private void SaveOnPurchase(object sender, EventArgs e) {
-        SaveAll();
+        // Same rule as OnApplicationPause: a half-rebuilt table is never written.
+        if (loading == false) {
+            SaveAll();
+        }
     }
 
     [ContextMenu("Delete Save Data")]

@@ -99,6 +99,8 @@ public class CollectionsManager : ScriptableObject {
                 collections[i].collected = new int[collections[i].AmountOfCollectibles];
             }
             else {
+                // A collection that gained collectibles since the save gets zero counts for them.
+                System.Array.Resize(ref cData.collected, Mathf.Max(cData.collected.Length, collections[i].AmountOfCollectibles));
                 collections[i].collected = cData.collected;
                 int currentTier = 0;
                 // Counts how many tiers the loaded counts already satisfy, which also marks those

@@ -132,8 +132,8 @@ public class DataCollector : MonoBehaviour {
         {
             Debug.Log(e);
             Debug.LogWarning("File not found ( PlayData.bytes )");
-            // A missing file returns null and replaces playData, so later counting throws.
-            return null;
+            // A missing file keeps the current playData, so counting goes on from it.
+            return playData;
         }
     }
 

@@ -50,7 +50,7 @@ public class Dozer : MonoBehaviour {
 		if (move) {
 			// Position along the stroke, as a fraction of the full distance, picks the speed from
 			// the curve.
-			speedMultiplier = curve.Evaluate(Vector3.Distance(transform.position, new Vector3(0, 0, minZ)) / distance);
+			speedMultiplier = curve.Evaluate(Vector3.Distance(transform.position, new Vector3(startPos.x, startPos.y, minZ)) / distance);
 
             myRigidbody.MovePosition(Vector3.MoveTowards(new Vector3(startPos.x, startPos.y, transform.position.z), target, Time.deltaTime * (speed + RewardManager.instance.rewardData.dozerSpeed) * speedMultiplier));
             if (transform.position.z <= maxZ + offset)

@@ -30,8 +30,8 @@ public class FreeCoinsBar : MonoBehaviour {
   bool full;
 
   /// <summary>
-  /// Runs before Start, which then overwrites the sped-up fill time with the unscaled hours and
-  /// minutes until OnLoadedData applies the speed again.
+  /// Runs before Start; both apply the speed, and OnLoadedData applies it again with the loaded
+  /// rewards.
   /// </summary>
   void Awake() {
     SetSpeed();
@@ -54,7 +54,7 @@ public class FreeCoinsBar : MonoBehaviour {
 
   // Use this for initialization
   void Start() {
-    timeToFill = new TimeSpan(hoursToFill, minutesToFull, 0);
+    SetSpeed();
   }
 
   // Update is called once per frame

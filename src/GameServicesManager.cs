@@ -103,8 +103,8 @@ public class GameServicesManager : MonoBehaviour
     public IEnumerator CheckForAutoSignIn()
     {
         yield return new WaitForSeconds(waitForAutoSignInCheck);
+        // FindGameService runs the plugin's auto sign-in check once the manager is found.
         yield return FindGameService();
-        _gameService.CheckForAutoSignIn();
     }
 
     public IEnumerator FindGameService()
@@ -168,6 +168,7 @@ public class GameServicesManager : MonoBehaviour
         WWW www = new WWW(achievement.UnlockedImageUrl);
         yield return www;
         icon = www.texture;
+        www.Dispose();
         AchievementUnlocked(null, new GameServiceAchievementArgs(name, xp, icon));
         yield return null;
     }

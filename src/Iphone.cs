@@ -21,9 +21,7 @@ public class Iphone : MonoBehaviour
             foreach (RectTransform rect in phones[index].lowerItems)
             {
                 Vector3 newVal = rect.GetComponent<RectTransform>().anchoredPosition;
-                // Sets y outright to minus lowerBy instead of subtracting, so each item's earlier
-                // y is discarded.
-                newVal.y = -phones[index].lowerBy;
+                newVal.y -= phones[index].lowerBy;
                 rect.GetComponent<RectTransform>().anchoredPosition = newVal;
                 Debug.Log(rect.GetComponent<RectTransform>().anchoredPosition.y + "   " + rect);
             }

@@ -123,6 +123,7 @@ public class LoadingScreen : MonoBehaviour
     private void ClosingAnimation()
     {
         objectToRotate.angularVelocity = Vector3.zero;
+        rotate = false;
 
         iTween.ScaleTo
         (

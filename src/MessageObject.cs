@@ -21,14 +21,14 @@ public class MessageObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Scales are reset to one first, because a recycled instance was left at zero by Hide and
-    /// ScaleFrom needs the final scale as its target.
+    /// The text is reset to one first, because a recycled instance was left at zero by Hide and
+    /// ScaleFrom needs the final scale as its target; the shines start at zero and scale in.
     /// </summary>
     public void Show(float time, iTween.EaseType easeType)
     {
         text.transform.localScale = Vector3.one;
-        shine.transform.localScale = Vector3.one;
-        baseShine.transform.localScale = Vector3.one;
+        shine.transform.localScale = Vector3.zero;
+        baseShine.transform.localScale = Vector3.zero;
 
 
         iTween.ScaleFrom(text.gameObject, iTween.Hash("scale", Vector3.one * 5, "time", time, "easeType", easeType));

@@ -81,14 +81,15 @@ public class Player : MonoBehaviour
 	
 	void Update()
 	{
-		// The timer only runs while the allowance is below the limit; on expiry it is just reset
-		// here.
+		// The timer only runs while the allowance is below the limit; on expiry one drop is
+		// restored and the timer starts again.
 		if(data.canDrop + RewardManager.instance.rewardData.extraDropAmount  < dropLimit)
 		{
 			dropTimer -= Time.deltaTime * 1;
 			
 			if(dropTimer <= 0)
 			{
+				AddDropAmount(1);
 				dropTimer = dropRefreshTime;
 			}
 		}

@@ -56,18 +56,18 @@ public class Prize : MonoBehaviour {
 
     public void SetPrize(Collectible collectible, bool changeScale)
     {
-        // Child renderers are removed only when a collider exists, so an outer shell from a
-        // previous SetPrize stays if the collider is gone.
+        // Child renderers (an outer shell from a previous SetPrize) are removed whether or not a
+        // collider exists.
         if (gameObject.GetComponent<Collider>())
         {
             Destroy(gameObject.GetComponent<Collider>());
-            MeshRenderer[] renderers = gameObject.GetComponentsInChildren<MeshRenderer>();
-            for (int i = 0; i < renderers.Length; i++)
+        }
+        MeshRenderer[] renderers = gameObject.GetComponentsInChildren<MeshRenderer>();
+        for (int i = 0; i < renderers.Length; i++)
+        {
+            if (renderers[i].gameObject != gameObject)
             {
-                if (renderers[i].gameObject != gameObject)
-                {
-                    Destroy(renderers[i].gameObject);
-                }
+                Destroy(renderers[i].gameObject);
             }
         }
 

@@ -118,10 +118,21 @@ public static class SaveLoadManager {
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/SaveData.bytes", FileMode.Open);
-        SaveData data = (SaveData)bf.Deserialize(file);
-        file.Close();
-
-        return data;
+        try
+        {
+            return (SaveData)bf.Deserialize(file);
+        }
+        catch(System.Exception ex)
+        {
+            //A corrupted or outdated save file can't be read, so the game starts from the start set up
+            Debug.Log(ex);
+            Debug.LogWarning("SaveData could not be read, loading StartSetUpData");
+            return LoadStartSetUp();
+        }
+        finally
+        {
+            file.Close();
+        }
     }
 
     private static SaveData LoadStartSetUp()

@@ -86,9 +86,8 @@ public class SceneLoader : MonoBehaviour
         yield return new WaitForSeconds(1.0f);
 
         yield return SceneManager.LoadSceneAsync("MainScene", LoadSceneMode.Additive);
-        // Index 1 assumes the persistent scene sits at index 0 and the loading screen has already
-        // unloaded. Otherwise index 1 is not the game scene.
-        SceneManager.SetActiveScene(SceneManager.GetSceneAt(1));
+        // Found by name, since the loading screen is still loaded beside it.
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName("MainScene"));
 
         yield return new WaitForSeconds(fakeWaitForSeconds);
 

@@ -42,7 +42,7 @@ public class SliderScrollRect : MonoBehaviour
 
     public void UpdateSliderNormalizedXPos(Vector2 value)
     {
-        // The horizontal variant skips ValueChanged, so it never restores visibility or fades.
+        ValueChanged(slider.normalizedValue, value.x);
         slider.normalizedValue = value.x;
     }
 

@@ -345,7 +345,7 @@ public class Spawner : MonoBehaviour
         tempSpecials.AddRange(specialCoins);
         if (time != null)
             step = (float)time / amount;
-        for (int i = 0; i < amount; i++)
+        for (int i = 0; i < amount && tempSpecials.Count > 0; i++)
         {
             Vector3 originPoint = origin;
             originPoint.x += Random.Range(-radius, radius);
@@ -367,8 +367,8 @@ public class Spawner : MonoBehaviour
             }
             else
             {
-                // A Big pick is redone without removing it from the pool; if only Big coins
-                // remain, the loop never ends and stops the game.
+                // A Big pick leaves the pool and is redone; the drops end when the pool is empty.
+                tempSpecials.RemoveAt(index);
                 i--;
             }
         }
@@ -399,9 +399,8 @@ public class Spawner : MonoBehaviour
             }
             else
             {
-                // A Big entry repeats the same index every time, so an array containing Big never
-                // finishes.
-                i--;
+                // A Big entry is skipped.
+                continue;
             }
 
         }
@@ -480,7 +479,7 @@ public class Spawner : MonoBehaviour
 
     /// <summary>
     /// Returns a random plain coin inside the morph area between minPos and maxPos, or null when
-    /// the list is empty.
+    /// none is there.
     /// </summary>
     internal Coin GetRandomSpawnedCoin()
     {
@@ -495,12 +494,12 @@ public class Spawner : MonoBehaviour
         {
             return coin;
         }
-        else
+        else if (spawnedCoins.Exists(c => c.transform.position.z > minPos.z && c.transform.position.z < maxPos.z && c.transform.position.x > minPos.x && c.transform.position.x < maxPos.x))
         {
-            // Retries by recursion with no limit; if no tracked coin is inside the area, this
-            // recurses until the stack overflows.
+            // Retries by recursion while some tracked coin is inside the area.
             return GetRandomSpawnedCoin();
         }
+        return null;
     }
 
     private void OnDrawGizmos()

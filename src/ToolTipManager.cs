@@ -29,6 +29,15 @@ public class ToolTipManager : MonoBehaviour {
     ToolTip.Hidden += OnHiddenToolTip;
   }
 
+  void OnDestroy() {
+    Persistence.FinishedLoadingPlayerData -= OnFinishedLoading;
+    ToolTip.Hidden -= OnHiddenToolTip;
+    Spawner.OutOfCoins -= OnOutOfCoins;
+    CollectionTray.CollectedPrize -= OnGatheredPrize;
+    CollectionTray.CollectedCoin -= OnGatheredGoldCoin;
+    ShakeMeter.ShakeFilled -= OnShakeMeterFilled;
+  }
+
   /// <summary>
   /// Subscribes only for hints not yet shown, so a returning player gets no listeners for hints
   /// already seen.
@@ -93,7 +102,7 @@ public class ToolTipManager : MonoBehaviour {
       ShowToolTip(collectionsToolTip);
 
       toolTipData.shownCollections = true;
-      Persistence.FinishedLoadingPlayerData -= OnFinishedLoading;
+      CollectionTray.CollectedPrize -= OnGatheredPrize;
     }
   }
 

@@ -109,9 +109,12 @@ public class UIManager : MonoBehaviour {
 			mainAnimator.SetBool("ShowCollectionMenu", false);
 			upsellAnimator.SetBool("ShowUpsell", false);
 		}
+#if UNITY_EDITOR
+		// Editor-only shortcut to try the achievement pop-up; it also grants its coins.
 		if (Input.GetKeyDown(KeyCode.A)) {
 			StartCoroutine(ShowAchievementNotificationRoutine());
 		}
+#endif
 	}
 	
 	/// <summary>

@@ -70,6 +70,8 @@ public class BoardTests : GameTest
 		Run("click 540 900");
 		Assert.True(iTween.Count(ui.dropMeter) > 0);
 		Assert.Equal(coins, p.coins);
+		Run("wait 5.1"); // the refresh time (5 s) restores one drop though the dozer stands still
+		Assert.Equal(1, p.canDrop);
 
 		p.canDrop = 5;
 		p.coins = 1;
@@ -209,6 +211,12 @@ public class BoardTests : GameTest
 		Assert.All(morphed, m => Assert.Equal(m.data.type + "Chip", m.GetComponent<MeshRenderer>().sharedMaterial.name));
 		Assert.All(morphed, m => Assert.Contains("Returning CoinType: " + m.data.type, Log));
 		Assert.Equal(prizes + 1, UnityEngine.Object.FindObjectsOfType<Prize>().Length);
+
+		// No tracked chip inside the morph area: the morph finds none and changes nothing.
+		Coin outside = Drop(CoinType.Normal, 0, -11);
+		Spawner.instance.spawnedCoins = new List<Coin> { outside };
+		triggers.CounterSpawned = triggers.spawnTriggerAmount + 1;
+		Assert.Equal(CoinType.Normal, outside.data.type);
 	}
 
 	[Fact]

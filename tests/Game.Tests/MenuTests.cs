@@ -24,7 +24,7 @@ public class MenuTests : GameTest
 		Assert.Contains("screen | MainMenu", GoogleAnalyticsV4.instance.hits);
 	}
 
-	// The loading screen covers the switch; MainScene is made active (index 1) while it is still up.
+	// The loading screen covers the switch; MainScene is made active while it is still up.
 	[Fact]
 	public void PlayLoadsGameBehindLoadingScreen()
 	{
@@ -50,7 +50,7 @@ public class MenuTests : GameTest
 		Assert.True(Engine.QuitRequested);
 	}
 
-	// Scene index rule on the way back in: after the menu was reloaded, LoadGame again makes
+	// On the way back in: after the menu was reloaded, LoadGame again makes
 	// MainScene active, and the game's singletons are the new scene's.
 	[Fact]
 	public void PlayAgainFromMenu()
@@ -62,6 +62,9 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { "MainScene" }, Scenes());
 		Assert.Same(Find<Player>(), Player.instance);
 		Assert.Same(Find<UIManager>(), UIManager.instance);
+		Player.instance.data.coins = 1; // the last chip: only the new scene's tooltip manager answers
+		Run("click 540 900", "wait 0.5");
+		Assert.NotNull(GameObject.Find("FreeChipsShopToolTip"));
 	}
 
 	[Fact]
@@ -84,6 +87,10 @@ public class MenuTests : GameTest
 		Assert.True(ui.mainAnimator.GetBool("ShowSettings"));
 		Run("key Escape");
 		Assert.False(ui.mainAnimator.GetBool("ShowSettings"));
+		int coins = Player.instance.data.coins;
+		Run("key A", "wait 0.5"); // no achievement pop-up nor its coins outside the editor
+		Assert.False(ui.mainAnimator.GetBool("ShowAchievementNotification"));
+		Assert.Equal(coins, Player.instance.data.coins);
 
 		GameSettings.instance.data.SfxVolume = 30;
 		GameSettings.instance.data.Vibration = false;

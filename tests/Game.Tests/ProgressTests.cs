@@ -71,6 +71,18 @@ public class ProgressTests : GameTest
 	public void Boosters()
 	{
 		EnterGame();
+		// Specials rained over time skip Big: from a list with Big in it, and from the whole pool
+		// asked for more than it holds besides Big.
+		int specials = Spawner.instance.specialCoins.Count;
+		Spawner.instance.SpawnSpecialCoinsOverTime(1, new Vector3(0, 0, -4), new[] { CoinType.Big, CoinType.XP }, 11f, 0.1f);
+		Spawner.instance.SpawnSpecialCoinsOverTime(specials, 1, new Vector3(0, 0, -4), 11f, 0.1f);
+		Run("wait 0.3");
+		Assert.Equal((specials, 0), (Count<Coin>(c => c.transform.position.y > 5), Count<Coin>(c => c.transform.position.y > 5 && c.data.type == CoinType.Big)));
+
+		// The wall placed off the origin: the pushers still stop at their targets and stay home after.
+		var wall = Find<CoinWall>();
+		Vector3 home = wall.pusherLeft.transform.position;
+		wall.transform.position = new Vector3(1, 0, 0);
 		Player.instance.IncreaseReduceAlternateCurrency(ShopManager.instance.boosters.Sum(b => b.alternateCurrencyPrice) - Data.alternateCurrency);
 		int prizes = Count<Prize>(p => true);
 		Run("press BoosterCoinWall Clicked", "press BoosterCoinRain Clicked", "press BoosterPrizeDrop Clicked",
@@ -86,6 +98,10 @@ public class ProgressTests : GameTest
 		Assert.Equal(0, Data.alternateCurrency);
 		Assert.True(UIManager.instance.mainAnimator.GetBool("ShowShop"));
 		Assert.NotEqual(Color.white, Label("GoldLabel").color);
+		Assert.True(wall.pusherLeft.transform.position == new Vector3(-4.3f, 0, -5));
+		Run("wait 10");
+		Assert.False(wall.active);
+		Assert.Equal(home, wall.pusherLeft.transform.position);
 	}
 
 	[Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using VoxelBusters.NativePlugins;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -82,16 +83,27 @@ public class SaveLoadTests : GameTest
 		saved = SaveLoadManager.LoadSaveData();
 		Assert.Null(saved.playerData);
 		Assert.Equal(startCoins, saved.coins.Length);
+
+		// A save file that can't be read starts the game from the start set-up too.
+		File.WriteAllBytes(SaveFile, new byte[] { 1, 2, 3 });
+		GameHost.Start(dataPath);
+		Play();
+		Assert.Equal(startCoins, Coins.Length);
 	}
 
-	// Round trip rules: no save while the board is still loading; prizes flagged ignoreForSave are
-	// left out; the statistics (UserDataTracker) are handed to the player data and survive a restart.
+	// Round trip rules: no save while the board is still loading, on pause or purchase; prizes flagged
+	// ignoreForSave are left out; the statistics (UserDataTracker) are handed to the player data and
+	// survive a restart; a saved count array shorter than its collection gets zeros for the rest.
 	[Fact]
 	public void SaveRoundTripRules()
 	{
 		Run("press MainMenuManager LoadGame", "wait 1.5", "pause");
 		Assert.False(File.Exists(SaveFile));
-		Run("resume", "wait 1");
+		Run("resume");
+		Billing.payNextPurchase = true;
+		Run("press coins1 Clicked");
+		Assert.False(File.Exists(SaveFile));
+		Run("wait 1");
 		var stats = UserDataTracker.instance.data;
 		stats.ClaimedFreeCoins = 50;
 		stats.CollectionsMaxedOut = 2;
@@ -104,5 +116,9 @@ public class SaveLoadTests : GameTest
 		Assert.Equal(50, UserDataTracker.instance.data.ClaimedFreeCoins);
 		Assert.Equal(2, UserDataTracker.instance.data.CollectionsMaxedOut);
 		Assert.Null(Find<Prize>());
+
+		Player.instance.data.collectionSaveData.Find(d => d.uniqueId == 1001).collected = new[] { 2 };
+		CollectionsManager.instance.LoadCollections();
+		Assert.Equal(new[] { 2, 0, 0 }, CollectionsManager.instance.Collections[0].collected);
 	}
 }

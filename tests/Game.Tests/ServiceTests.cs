@@ -49,7 +49,8 @@ public class ServiceTests : GameTest
 	}
 
 	// Every collection at tier 1 unlocks ID_40; the Sheriff Badge at tier 3 its own ID_33, while
-	// the others stay at tier 1 (no ID_41). Each tier counts as a claimed reward.
+	// the others stay at tier 1 (no ID_41), then the Diamond at tier 3 its ID_50. Each tier counts as
+	// a claimed reward.
 	[Fact]
 	public void CollectionAchievements()
 	{
@@ -71,6 +72,10 @@ public class ServiceTests : GameTest
 		Assert.True(play.GetAchievement("YOUR_ACHIEVEMENT_ID_33").IsUnlocked);
 		Assert.False(play.GetAchievement("YOUR_ACHIEVEMENT_ID_41").IsUnlocked);
 		Assert.Equal(claimed + 5, stats.CollectionRewardsClaimed);
+		cs[2].collected = new[] { 3, 3 }; // the Diamond at tier 3: its own ID, not the Cow Skull's
+		for (int i = 0; i < 2; i++) cs[2].CheckIfTierComplete();
+		Assert.True(play.GetAchievement("YOUR_ACHIEVEMENT_ID_50").IsUnlocked);
+		Assert.False(play.GetAchievement("YOUR_ACHIEVEMENT_ID_39").IsUnlocked);
 		Run("wait 1");
 	}
 
@@ -163,6 +168,8 @@ public class ServiceTests : GameTest
 		Find<SliderScrollRect>().UpdateSliderNormalizedYPos(new Vector2(0, 0.5f));
 		Run("wait 1");
 		Assert.Equal(0, handle.color.a);
+		Run("press CollectionScrollbar UpdateSliderNormalizedXPos 0.3,0"); // a horizontal list shows it too
+		Assert.Equal(1, handle.color.a);
 
 		var phone = new GameObject("Phone");
 		phone.SetActive(false);
@@ -188,17 +195,19 @@ public class ServiceTests : GameTest
 		EnterGame();
 		var dc = Find<DataCollector>();
 		dc.active = true;
+		dc.loadPrevious = true; // no PlayData resource yet: the copy counts from its own data
+		var copy = Object.Instantiate(dc.gameObject).GetComponent<DataCollector>();
 		Tray.Chip(CoinType.Normal);
 		Tray.Chip(CoinType.Big);
 		Run("wait 1");
 		Assert.Equal((1, 1, 2), (dc.playData.normalCoins, dc.playData.bigCoins, dc.playData.collectedCoins));
+		Assert.Equal(2, copy.playData.collectedCoins);
 		Tray.InAssets(dataPath, res =>
 		{
 			Run("quit");
 			var saved = JsonUtility.FromJson<PlayData>(File.ReadAllText(Path.Combine(res, "PlayData.bytes")));
 			Assert.Equal((1, 1, 2), (saved.normalCoins, saved.bigCoins, saved.collectedCoins));
 			dc.playData = new PlayData();
-			dc.loadPrevious = true;
 			var loaded = Object.Instantiate(dc.gameObject).GetComponent<DataCollector>();
 			Assert.Equal((1, 1, 2), (loaded.playData.normalCoins, loaded.playData.bigCoins, loaded.playData.collectedCoins));
 		});

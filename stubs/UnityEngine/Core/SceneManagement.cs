@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount => loaded.Count;
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
+        public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(d => d.name == name));
         public static Scene GetActiveScene() => new Scene(active ?? DontDestroy);
         public static bool SetActiveScene(Scene scene)
         {

@@ -38,7 +38,7 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    public partial class WWW
+    public partial class WWW : System.IDisposable
     {
         public string error;
         public byte[] bytes = new byte[0];
@@ -59,6 +59,7 @@ namespace UnityEngine
                 return png ? new Texture2D(BigEndian(16), BigEndian(20)) : new Texture2D(8, 8);
             }
         }
+        public void Dispose() => bytes = new byte[0];
         int BigEndian(int i) => bytes[i] << 24 | bytes[i + 1] << 16 | bytes[i + 2] << 8 | bytes[i + 3];
     }
 }
