@@ -43,6 +43,7 @@ public class Player : MonoBehaviour
 	public int dropLimit;
 	public float dropRefreshTime;
 	private float dropTimer;
+	private bool loaded;
 
 	public bool lvlUpRewardClaimed;
 	
@@ -77,13 +78,14 @@ public class Player : MonoBehaviour
 		
 		data.canDrop = dropLimit;
 		dropTimer = dropRefreshTime;
+		loaded = true;
 	}
 	
 	void Update()
 	{
-		// The timer only runs while the allowance is below the limit; on expiry one drop is
-		// restored and the timer starts again.
-		if(data.canDrop + RewardManager.instance.rewardData.extraDropAmount  < dropLimit)
+		// Once loaded, the timer only runs while the allowance is below the limit; on expiry one
+		// drop is restored and the timer starts again.
+		if(loaded && data.canDrop + RewardManager.instance.rewardData.extraDropAmount  < dropLimit)
 		{
 			dropTimer -= Time.deltaTime * 1;
 			

@@ -13,14 +13,15 @@ public class SaveLoadTests : GameTest
 	static Coin[] Coins => Object.FindObjectsOfType<Coin>();
 	static string Label(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
-	// Menu → MainScene, stopping on the frame the board has loaded (before physics moves a chip).
-	void Play()
+	// Menu → MainScene, stopping on the frame the board has loaded (before physics moves a chip);
+	// a tap given here is made on each frame while the board loads.
+	void Play(string tap = "")
 	{
 		bool loaded = false;
 		EventHandler done = (s, e) => loaded = true;
 		Persistence.FinishedLoadingPlayerData += done;
 		Run("press MainMenuManager LoadGame");
-		for (int i = 0; i < 600 && !loaded; i++) Run("wait 0");
+		for (int i = 0; i < 600 && !loaded; i++) Run(tap, "wait 0");
 		Persistence.FinishedLoadingPlayerData -= done;
 		Assert.True(loaded);
 	}
@@ -47,8 +48,9 @@ public class SaveLoadTests : GameTest
 		Run("pause");
 		var saved = SaveLoadManager.LoadSaveData();
 
+		// A tap while the saved game loads drops no chip: the restored chips are the saved ones.
 		GameHost.Start(dataPath);
-		Play();
+		Play("click 540 900");
 		Assert.Equal(saved.coins.Select(c => c.type), Coins.Select(c => c.data.type));
 		Assert.Equal(saved.coinData.Select(d => d.position.Vector3), Coins.Select(c => c.transform.position));
 		Assert.Equal(saved.prizeData[0].position.Vector3, Find<Prize>().transform.position);
