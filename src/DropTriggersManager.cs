@@ -140,8 +140,8 @@ public class DropTriggersManager : MonoBehaviour {
 
     void OnComboCompleted(object sender, EventArgs e) {
         // The combo size arrives as the sender and is added directly to the collect counter.
-        int lolcombo = (int) sender;
-        IncreaseCollectedCounter(lolcombo);
+        int comboCount = (int) sender;
+        IncreaseCollectedCounter(comboCount);
     }
 
     internal void IncreaseCollectedCounter(int amount) {
