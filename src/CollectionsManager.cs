@@ -324,10 +324,7 @@ public class CollectionsManager : ScriptableObject {
     /// <returns></returns>
     public Collectible GetCollectible() {
 
-        Collection collection = PickCollection();
-        Collectible collectible = PickCollectible(collection);
-
-        return collectible;
+        return PickCollectible(PickCollection());
     }
 
     private Collection PickCollection() {

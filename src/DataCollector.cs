@@ -125,8 +125,7 @@ public class DataCollector : MonoBehaviour {
                 // This second lookup only matters if the first name does not resolve.
                 bindata = Resources.Load<TextAsset>("PlayData.bytes");
             }
-            PlayData loadedPlayData = JsonUtility.FromJson<PlayData>(bindata.text);
-            return loadedPlayData;
+            return JsonUtility.FromJson<PlayData>(bindata.text);
         }
         catch (System.Exception e)
         {

@@ -114,7 +114,7 @@ public class GameManager : MonoBehaviour
 		
 		holyLight.Emit(20);
 		
-		GameObject go = poofPrefab.Spawn(holyLight.transform.parent, new Vector3(e.coin.transform.position.x, 0, 0), Quaternion.Euler(-90, 0, 0));
+		poofPrefab.Spawn(holyLight.transform.parent, new Vector3(e.coin.transform.position.x, 0, 0), Quaternion.Euler(-90, 0, 0));
 		
 		string message = string.Empty;
 		string color = "random";

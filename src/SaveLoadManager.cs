@@ -150,10 +150,7 @@ public static class SaveLoadManager {
             System.IO.Stream f = new MemoryStream(t.bytes);
 
             // Deserialize the start set up data and return it
-            SaveData note = (SaveData)bf.Deserialize(f);
-           
-
-            return note;
+            return (SaveData)bf.Deserialize(f);
         }
         catch(System.Exception ex)
         {

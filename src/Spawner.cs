@@ -361,7 +361,7 @@ public class Spawner : MonoBehaviour
             if(coinToDrop.GetComponent<Coin>().data.type != CoinType.Big)
             {
                 tempSpecials.RemoveAt(index);
-                GameObject c = coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
+                coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
 
                 yield return new WaitForSeconds(step);
             }
@@ -394,7 +394,7 @@ public class Spawner : MonoBehaviour
             GameObject coinToDrop = specialCoins.Find(x => x.data.type == coins[i]).gameObject;
             if(coinToDrop.GetComponent<Coin>().data.type != CoinType.Big)
             {
-                GameObject c = coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
+                coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
                 yield return new WaitForSeconds(step);
             }
             else
@@ -471,10 +471,7 @@ public class Spawner : MonoBehaviour
     Material current;
     void ValueTo(float newValue)
     {
-        var value = newValue;
-        Color tempColor = Color.white;
-        var finalColor = tempColor * Mathf.LinearToGammaSpace(value);
-        current.SetColor("_EmissionColor", finalColor);
+        current.SetColor("_EmissionColor", Color.white * Mathf.LinearToGammaSpace(newValue));
     }
 
     /// <summary>
