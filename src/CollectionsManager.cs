@@ -363,7 +363,7 @@ public class CollectionsManager : ScriptableObject {
             if(totalCollected != 0) {
                 // Adds more weight when few coins are collected per collectible and when few are
                 // still missing for the current tier.
-                weight += amountOfCollections * ((float) curCol.AmountOfCollectibles / (float) totalCollected) / priority;
+                weight += amountOfCollections * ((float) curCol.AmountOfCollectibles / totalCollected) / priority;
             }
 
             weightPercentagesBeforeProcessing.Add(weight);

@@ -47,7 +47,7 @@ public class PlayerXPBar : MonoBehaviour
     #region
     void SetXPBar()
     {
-        mySlider.maxValue = (float)LevelManager.instance.GetLevel(Player.instance.data.currentLevel + 1).xpRequired;
+        mySlider.maxValue = LevelManager.instance.GetLevel(Player.instance.data.currentLevel + 1).xpRequired;
         // Pads the range by startPercentage so the bar never looks empty: a target of 200 XP with
         // 0.25 gives a head start of 50 and a max of 250.
         startValue = mySlider.maxValue * startPercentage;
