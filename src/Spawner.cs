@@ -358,17 +358,17 @@ public class Spawner : MonoBehaviour
 
             int index = Random.Range(0, tempSpecials.Count);
             GameObject coinToDrop = tempSpecials[index].gameObject;
+            // Every pick leaves the pool; a Big pick is redone, and the drops end when the pool is
+            // empty.
+            tempSpecials.RemoveAt(index);
             if(coinToDrop.GetComponent<Coin>().data.type != CoinType.Big)
             {
-                tempSpecials.RemoveAt(index);
                 coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
 
                 yield return new WaitForSeconds(step);
             }
             else
             {
-                // A Big pick leaves the pool and is redone; the drops end when the pool is empty.
-                tempSpecials.RemoveAt(index);
                 i--;
             }
         }
@@ -392,15 +392,11 @@ public class Spawner : MonoBehaviour
             else
                 originPoint.y = dropHeight;
             GameObject coinToDrop = specialCoins.Find(x => x.data.type == coins[i]).gameObject;
+            // A Big entry is skipped.
             if(coinToDrop.GetComponent<Coin>().data.type != CoinType.Big)
             {
                 coinToDrop.Spawn(container, originPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
                 yield return new WaitForSeconds(step);
-            }
-            else
-            {
-                // A Big entry is skipped.
-                continue;
             }
 
         }
@@ -483,15 +479,20 @@ public class Spawner : MonoBehaviour
         if (spawnedCoins.Count < 1)
             return null;
 
+        bool InMorphArea(Coin c)
+        {
+            Vector3 pos = c.transform.position;
+            return pos.z > minPos.z && pos.z < maxPos.z && pos.x > minPos.x && pos.x < maxPos.x;
+        }
+
         int index = Random.Range(0, spawnedCoins.Count);
         Coin coin = spawnedCoins[index];
-        Vector3 pos = coin.transform.position;
 
-        if(pos.z > minPos.z && pos.z < maxPos.z && pos.x > minPos.x && pos.x < maxPos.x)
+        if(InMorphArea(coin))
         {
             return coin;
         }
-        else if (spawnedCoins.Exists(c => c.transform.position.z > minPos.z && c.transform.position.z < maxPos.z && c.transform.position.x > minPos.x && c.transform.position.x < maxPos.x))
+        else if (spawnedCoins.Exists(InMorphArea))
         {
             // Retries by recursion while some tracked coin is inside the area.
             return GetRandomSpawnedCoin();
