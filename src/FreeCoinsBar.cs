@@ -30,8 +30,7 @@ public class FreeCoinsBar : MonoBehaviour {
   bool full;
 
   /// <summary>
-  /// Runs before Start; both apply the speed, and OnLoadedData applies it again with the loaded
-  /// rewards.
+  /// OnLoadedData applies the speed again with the loaded rewards.
   /// </summary>
   void Awake() {
     SetSpeed();
@@ -50,11 +49,6 @@ public class FreeCoinsBar : MonoBehaviour {
   void OnLoadedData(object sender, System.EventArgs e) {
     SetSpeed();
     SetLabel();
-  }
-
-  // Use this for initialization
-  void Start() {
-    SetSpeed();
   }
 
   // Update is called once per frame
